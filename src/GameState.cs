@@ -1,0 +1,9 @@
+public enum GameState
+{
+    TitleScreen,
+    TitleScreenToPlaying,
+    Playing,
+    PlayingToFailureScreen,
+    FailureScreen,
+    FailureScreenToPlaying
+}

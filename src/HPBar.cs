@@ -1,0 +1,18 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class HPBar : MonoBehaviour {
+
+    public Image hpBar;
+    public Gradient hpColors;
+    public bool hideWhenHPFull;
+
+    public void SetPercent(float percent) {
+        if (hideWhenHPFull && percent == 1f) {
+            return;
+        }
+        hpBar.fillAmount = percent;
+        hpBar.color = hpColors.Evaluate(percent);
+    }
+ 
+}
