@@ -1,9 +1,0 @@
-public enum GameState
-{
-    TitleScreen,
-    TitleScreenToPlaying,
-    Playing,
-    PlayingToFailureScreen,
-    FailureScreen,
-    FailureScreenToPlaying
-}
