@@ -26,7 +26,6 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) => o != null;
 		public override bool Equals(object o) => ReferenceEquals(this, o);
 		public override int GetHashCode() => m_id;
-		public override string ToString() => name;
 
 		public static void Destroy(Object obj, float t = 0f)
 		{
@@ -115,7 +114,6 @@ namespace UnityEngine
 			Host.s_objects.Add(this);
 		}
 
-		public bool activeSelf => m_active;
 		public bool activeInHierarchy => m_active && (transform.m_parent is null || transform.m_parent.gameObject.activeInHierarchy);
 
 		public void SetActive(bool value)
@@ -208,8 +206,6 @@ namespace UnityEngine
 		public Vector3 localPosition;
 		public Quaternion localRotation = Quaternion.identity;
 		public Vector3 localScale = Vector3.one;
-
-		public Transform parent => m_parent;
 
 		public Vector3 position
 		{

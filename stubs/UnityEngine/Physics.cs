@@ -138,13 +138,12 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity, angularVelocity;
-		public float mass = 1;
-		public void AddTorque(Vector3 torque) => angularVelocity += torque / mass;
+		public void AddTorque(Vector3 torque) => angularVelocity += torque;
 
 		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
 		{
 			var away = transform.position - explosionPosition;
-			velocity += (away.magnitude > 1e-5f ? away.normalized : Vector3.up) * explosionForce / mass;
+			velocity += (away.magnitude > 1e-5f ? away.normalized : Vector3.up) * explosionForce;
 		}
 	}
 
