@@ -86,6 +86,7 @@ public class RuleTests : GameTest
 		Assert.True(big.GetComponentInChildren<MeshRenderer>().enabled);
 		Assert.False(Object.FindObjectOfType<CometImpact>().canDestroyComets);
 		Assert.Equal("+ 3", Object.FindObjectsOfType<ScorePopup>().Single().textMesh.text);
+		Assert.Equal(1, small.Award());
 		Assert.Equal(1, big.Award());
 		Assert.Single(Object.FindObjectsOfType<ScorePopup>());
 	}
