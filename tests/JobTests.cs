@@ -20,6 +20,16 @@ public class JobTests : GameTest
 		scene.Wait(1.3f);
 	}
 
+	// An orb drawn in the comet's way, and time for the comet to reach into it.
+	(Orb, Comet) OrbHoldingComet(float seconds)
+	{
+		Play();
+		var orb = Draw(-10f, 6f);
+		var comet = Spawn(Small, -14f, 6f, 30f, 6f);
+		scene.Wait(seconds);
+		return (orb, comet);
+	}
+
 	[Fact]
 	public void J01_StartsOnTheTitleScreen()
 	{
@@ -111,10 +121,7 @@ public class JobTests : GameTest
 	[Fact]
 	public void J06_TurnAndAimAnOrb()
 	{
-		Play();
-		var orb = Draw(-10f, 6f);
-		var comet = Spawn(Small, -14f, 6f, 30f, 6f);
-		scene.Wait(2f);
+		var (orb, comet) = OrbHoldingComet(2f);
 		var before = comet.transform.position - orb.transform.position;
 		scene.Drag(-9f, 6f, -10f, 7f);
 		Near(90f, orb.targetRotation, 0.5f);
@@ -131,10 +138,7 @@ public class JobTests : GameTest
 	[Fact]
 	public void J07_PopAnOrb()
 	{
-		Play();
-		var orb = Draw(-10f, 6f);
-		var comet = Spawn(Small, -14f, 6f, 30f, 6f);
-		scene.Wait(1.5f);
+		var (orb, comet) = OrbHoldingComet(1.5f);
 		Assert.True(orb.energy > 0f);
 		scene.Tap(-10f, 6f);
 		Assert.False(orb.GetComponent<Collider2D>().enabled);
@@ -152,10 +156,7 @@ public class JobTests : GameTest
 	[Fact]
 	public void J08_OrbSlowsComets()
 	{
-		Play();
-		var orb = Draw(-10f, 6f);
-		var comet = Spawn(Small, -14f, 6f, 30f, 6f);
-		scene.Wait(2f);
+		var (orb, comet) = OrbHoldingComet(2f);
 		Assert.Equal(1, Count("♪ slow down"));
 		Near(comet.initialSpeed * 0.3f * 0.3f, comet.speed, 0.01f);
 		Assert.True(orb.energy > 0f);
