@@ -98,6 +98,8 @@ public class CometImpact : MonoBehaviour {
 			//we may also need to explode it, too...
 			//explosions chain on other comets in their blast area
 			CometImpact impact = c.Explode();
+			// As in Comet, only a comet that entered the screen leaves an impact that chains on.
+			impact.canDestroyComets = c.hasEnteredBounds;
 
 			if (m_chain != null)
 			{

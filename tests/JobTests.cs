@@ -203,10 +203,11 @@ public class JobTests : GameTest
 		Spawn(Small, 13f, 0f, 0f, 0f);
 		Spawn(Small, 10.5f, 1f, 0f, 0f, still: true);
 		Spawn(Small, 10.5f, -1f, 0f, 0f, still: true);
-		scene.Wait(0.6f);
+		Spawn(Small, 10.5f, -2.5f, 0f, 0f, still: true);
+		scene.Wait(1f);
 		var popups = Object.FindObjectsOfType<ScorePopup>().Select(p => p.textMesh.text).OrderBy(t => t);
-		Assert.Equal(new[] { "+ 1", "+ 2", "+ 3" }, popups);
-		Assert.Equal("6", scene.ui.scoreText.text);
+		Assert.Equal(new[] { "+ 1", "+ 2", "+ 3", "+ 4" }, popups);
+		Assert.Equal("10", scene.ui.scoreText.text);
 	}
 
 	[Fact]
