@@ -91,7 +91,7 @@ public class DragHandler : MonoBehaviour {
 					//on mouse down, our start and current idea of where our drag is the same
 					drag.current = location;
 				}
-				else
+				else if (m_drags.ContainsKey(fingerId))
 				{
 					// Other phases reuse the drag stored when the finger began. Stationary touches
 					// keep their phase but still update their position.

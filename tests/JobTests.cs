@@ -439,9 +439,12 @@ public class JobTests : GameTest
 	public void Touches_EachFingerItsOwnDrag()
 	{
 		scene.touch = true;
+		Host.SetTouches(new Touch { fingerId = 2, phase = TouchPhase.Began });
+		Host.Frame(Scene.FrameTime);
 		Play();
 		Vector2 Pixels(float x, float y) => scene.camera.WorldToScreenPoint(new Vector3(x, y));
-		Host.SetTouches(new Touch { fingerId = 0, position = Pixels(5f, 5f), phase = TouchPhase.Began },
+		Host.SetTouches(new Touch { fingerId = 2, phase = TouchPhase.Stationary },
+			new Touch { fingerId = 0, position = Pixels(5f, 5f), phase = TouchPhase.Began },
 			new Touch { fingerId = 1, position = Pixels(-5f, 5f), phase = TouchPhase.Began });
 		Host.Frame(Scene.FrameTime);
 		Host.SetTouches(new Touch { fingerId = 1, position = Pixels(-5f, 5f), phase = TouchPhase.Ended },
