@@ -9,8 +9,10 @@ public class HPBar : MonoBehaviour {
 
     public void SetPercent(float percent) {
         if (hideWhenHPFull && percent == 1f) {
+            hpBar.enabled = false;
             return;
         }
+        hpBar.enabled = true;
         hpBar.fillAmount = percent;
         hpBar.color = hpColors.Evaluate(percent);
     }

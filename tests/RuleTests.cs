@@ -135,14 +135,15 @@ public class RuleTests : GameTest
 	}
 
 	[Fact]
-	public void HPBar_StaysWhenHiddenAtFull()
+	public void HPBar_HidesAtFullWhenAsked()
 	{
 		var bar = scene.ui.healthBar;
 		bar.SetPercent(0.5f);
 		bar.hideWhenHPFull = true;
 		bar.SetPercent(1f);
-		Assert.Equal(0.5f, bar.hpBar.fillAmount);
+		Assert.False(bar.hpBar.enabled);
 		bar.SetPercent(0.25f);
+		Assert.True(bar.hpBar.enabled);
 		Assert.Equal(0.25f, bar.hpBar.fillAmount);
 	}
 
