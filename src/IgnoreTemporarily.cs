@@ -32,6 +32,6 @@ public class IgnoreTemporarily : MonoBehaviour {
 
     public void IgnoreCollider(CircleCollider2D ignoring, float duration) {
         Physics2D.IgnoreCollision(m_collider, ignoring);
-        m_pending.Add(ignoring, duration);
+        m_pending[ignoring] = duration;
     }
 }
