@@ -99,7 +99,7 @@ public class Comet : BaseBehavior
             // toward red, full hp gives the start colour, and 0 hp gives pure red.
             meshRenderer.material
                 .SetColor("_Color",
-                          Color.Lerp(materialStartColor, Color.red, 1f - (float) _hp / (float) maxHP));
+                          Color.Lerp(materialStartColor, Color.red, 1f - (float) _hp / maxHP));
         }
     }
           
@@ -193,15 +193,13 @@ public class Comet : BaseBehavior
 
             // The impact starts its chain with this comet's compounded score.
             impact.chainInitialScore = scoreValue;
-
-            CircleCollider2D impactCollider = impact.GetComponent<CircleCollider2D>();
         }
 
         if (planetoid != null)
         {
             GameManager.instance.OnPlanetoidHit(this);
 
-            CometImpact impact = Explode();
+            Explode();
 
             Kill();
         }
@@ -219,7 +217,7 @@ public class Comet : BaseBehavior
             Vector3 offset = new Vector3(Mathf.Cos(angle), Mathf.Sin(angle), -5f);
             Vector3 position = this.transform.position + offset;
 
-            ScorePopup score = Instantiate(scorePrefab, position, Quaternion.identity) as ScorePopup;
+            ScorePopup score = Instantiate(scorePrefab, position, Quaternion.identity);
 
             score.value = scoreValue;
 
@@ -247,7 +245,7 @@ public class Comet : BaseBehavior
         CometImpact impact = Instantiate(
             explosionPrefab,
             this.transform.position,
-            Quaternion.identity) as CometImpact;
+            Quaternion.identity);
 
         return impact;
     }

@@ -190,7 +190,7 @@ public class DragHandler : MonoBehaviour {
 					drag.origin = current;
 					drag.instance = Instantiate(prefab,
 					                            new Vector3(current.x,current.y,0.0f),
-					                            Quaternion.identity) as GameObject;
+					                            Quaternion.identity);
 					
 					drag.handler = drag.instance.GetComponent<Orb>();
 					

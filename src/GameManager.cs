@@ -237,7 +237,7 @@ public class GameManager : BaseBehavior {
 
     public void createPlanet () { 
         if (m_planetoid == null) {
-            var newPlanetoid = Instantiate (planetPrefab, planetPrefab.transform.position, Quaternion.identity) as Planetoid;
+            var newPlanetoid = Instantiate (planetPrefab, planetPrefab.transform.position, Quaternion.identity);
             var scaleTo = newPlanetoid.GetComponent<ScaleTo> ();
             scaleTo.initialScale = 0f;
             setPlanet (newPlanetoid);
@@ -254,7 +254,7 @@ public class GameManager : BaseBehavior {
 
             gameStateAudio.PlayOneShot (AudioManager.instance.impact, 0.3f);
 
-            var crater = Instantiate (craterPrefab, hit.point, Quaternion.FromToRotation (Vector3.up, hit.normal)) as GameObject;
+            var crater = Instantiate (craterPrefab, hit.point, Quaternion.FromToRotation (Vector3.up, hit.normal));
             crater.transform.Rotate (0f, Random.Range (0f, 360f), 0f);
             crater.transform.SetParent (planetSurfaceMesh);
 
@@ -280,8 +280,7 @@ public class GameManager : BaseBehavior {
 
     public Wave[] GetWaves () {
         if (wavesInstance != null) {
-            var waves = wavesInstance.GetComponentsInChildren<Wave> (); // could also use .GetChild
-            return waves;
+            return wavesInstance.GetComponentsInChildren<Wave> (); // could also use .GetChild
         }
         return null;
     }
@@ -343,9 +342,9 @@ public class GameManager : BaseBehavior {
             Debug.LogError ("Trying to spawn comet but the game is not in the playing state...", this.gameObject);
         }
 
-        var newComet = Instantiate (prefab, (Vector3)position, Quaternion.identity) as Comet;
+        var newComet = Instantiate (prefab, position, Quaternion.identity);
 
-        var indicator = Instantiate (offscreenIndicatorPrefab) as OffscreenIndicator;
+        var indicator = Instantiate (offscreenIndicatorPrefab);
 
         indicator.origin = planetCenter.position;
         indicator.transformToTrack = newComet.transform;

@@ -35,7 +35,7 @@ public class OffscreenIndicator : MonoBehaviour {
         if (transformToTrack == null) {
             transformToTrack = this.transform;
         }
-        float distance = Vector2.Distance((Vector2)transformToTrack.position, origin);
+        float distance = Vector2.Distance(transformToTrack.position, origin);
         if (distance >= maxShowDistance || distance < minShowDistance) {
             transformToTrack = this.transform;
             m_scaleTo.targetScale = 0f;

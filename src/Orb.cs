@@ -68,7 +68,7 @@ public class Orb : MonoBehaviour {
             var rotatedVector = deltaRotation * (origToTarget);
             var delta = rotatedVector - origToTarget;
             comet.transform.position += delta;
-            comet.trajectory = deltaRotation * (Vector3)comet.trajectory;
+            comet.trajectory = deltaRotation * comet.trajectory;
         }
 
 

@@ -55,7 +55,7 @@ public class Planetoid : BaseBehavior {
             Destroy (child);
         }
 
-        var shattered = Instantiate (shatterPrefab, transform.position, Quaternion.identity) as GameObject;
+        Instantiate (shatterPrefab, transform.position, Quaternion.identity);
 
         var shockwave = GameObject.Find ("Shockwave");
         foreach (var crater in craters) {

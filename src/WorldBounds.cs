@@ -53,7 +53,7 @@ public class WorldBounds : BaseBehavior
 
             // Put the score popup there
             Vector3 position = hit.point + direction * 7;
-            ScorePopup popup = Instantiate(scorePrefab, position, Quaternion.identity) as ScorePopup;
+            ScorePopup popup = Instantiate(scorePrefab, position, Quaternion.identity);
             popup.value = comet.scoreValue;
 
             comet.audioSource.PlayOneShot(AudioManager.instance.success);
