@@ -26,7 +26,7 @@ public class GameManager : BaseBehavior {
     public WorldBounds worldBounds;
 
     // Prefabs
-    public UnityEngine.GameObject wavesInstance;
+    public GameObject wavesInstance;
     public Comet cometPrefab;
     public Comet bigCometPrefab;
     public Planetoid planetoid;
