@@ -43,9 +43,9 @@ public class OffscreenIndicator : MonoBehaviour {
         }
         else {
             float paddingWidth = 2f; // there may be issues with the actual indicator going off the screen
-            var extents = (Vector2)transformToTrack.position;
+            var trackedPosition = (Vector2)transformToTrack.position;
             var screenExtents = GameManager.instance.worldBounds.extents;
-            this.transform.position = Vector2.Lerp(origin, extents, arrowPlacementRadius / distance);
+            this.transform.position = Vector2.Lerp(origin, trackedPosition, arrowPlacementRadius / distance);
             this.transform.position = new Vector2(Mathf.Clamp(this.transform.position.x, -screenExtents.x+paddingWidth, screenExtents.x-paddingWidth), this.transform.position.y);
 
             // track orb
